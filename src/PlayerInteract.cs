@@ -107,8 +107,9 @@ public class PlayerInteract : MonoBehaviourPun, IPunObservable
         if(sceneName == "Maze" && photonView.IsMine){
             // This runs only for the client that owns this player, so only that machine loses the
             // main light.
-            GameObject.FindGameObjectWithTag("puzzleMazeMainLight").SetActive(false);
+            // The Light goes off first: once the object is inactive, the tag no longer finds it.
             GameObject.FindGameObjectWithTag("puzzleMazeMainLight").GetComponent<Light>().enabled = false;
+            GameObject.FindGameObjectWithTag("puzzleMazeMainLight").SetActive(false);
         }
 
         //Makes sure Puzzle1 Cards are disabled (there are two cards on the stand in the scene)

@@ -63,9 +63,15 @@ public class Puzzle2 : MonoBehaviourPun
     }
 
     /// <summary>
-    /// Names other than btn1 to btn9 add nothing but still run the check below.
+    /// Names other than btn1 to btn9 add nothing but still run the check below. Keys pressed while
+    /// the message shows are ignored.
     /// </summary>
     public void ChangeInput(string name){
+
+        //Ignoriert Tasten, solange die Meldung angezeigt wird
+        if(isResetting){
+            return;
+        }
 
         //Bestimmt welche Taste gedrueckt und wird geandert wird in der Eingabe
         if(name == "btn1"){
@@ -109,8 +115,7 @@ public class Puzzle2 : MonoBehaviourPun
     }
 
     /// <summary>
-    /// Clears the display after codeResetTimeInSeconds. Keys pressed meanwhile add to "Correct!" or
-    /// "Incorrect".
+    /// Clears the display after codeResetTimeInSeconds. ChangeInput ignores keys meanwhile.
     /// </summary>
     public IEnumerator ResetCode()
     {
