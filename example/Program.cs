@@ -5,6 +5,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Photon.Pun;
 using Photon.Realtime;
 using TMPro;
@@ -120,6 +121,10 @@ public static class Game
                 case "frames":
                     for (int i = int.Parse(rest); i > 0; i--) Frame();
                     break;
+                case "call":
+                    Call(Find(words[1]), words[2], words[3..].Select(Number).ToArray());
+                    Frame();
+                    break;
                 case "show":
                     Show(Find(rest));
                     break;
@@ -135,6 +140,10 @@ public static class Game
         catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
         {
             Console.WriteLine($"Cannot do \"{line}\": {e.Message}");
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogException(e.GetBaseException());
         }
     }
 
@@ -186,6 +195,27 @@ public static class Game
 
     static float Degrees(float y, float x) => MathF.Atan2(y, x) * 180 / MathF.PI;
 
+    /// <summary>
+    /// Calls a public method of a script on the object, in place of the parts of the game that call
+    /// it; the numbers fill its int, enum, float and Vector3 parameters in order. Prints what it returns.
+    /// </summary>
+    static void Call(GameObject target, string name, float[] numbers)
+    {
+        foreach (var script in target.GetComponentsInChildren<MonoBehaviour>().Where(s => s.gameObject == target))
+        {
+            MethodInfo method = script.GetType().GetMethod(name);
+            if (method == null) continue;
+            int next = 0;
+            object[] args = method.GetParameters().Select(p => p.ParameterType == typeof(Vector3)
+                ? new Vector3(numbers[next++], numbers[next++], numbers[next++])
+                : p.ParameterType.IsEnum ? Enum.ToObject(p.ParameterType, (int)numbers[next++]) : Convert.ChangeType(numbers[next++], p.ParameterType)).ToArray();
+            object result = method.Invoke(script, args);
+            if (method.ReturnType != typeof(void)) Console.WriteLine(result ?? "Null");
+            return;
+        }
+        throw new ArgumentException("No script on " + target.name + " has a method " + name + ".");
+    }
+
     /// <summary>A hand closes on the object or lets it go.</summary>
     static void Grab(GameObject target, bool grab)
     {
@@ -236,7 +266,7 @@ public static class Game
 
     /// <summary>The engine's serializer sets private [SerializeField] fields too.</summary>
     static void Serialize(object script, string field, object value) =>
-        script.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(script, value);
+        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(script, value);
 
     static GameObject Prefab(string name, string tag = "Untagged")
     {
