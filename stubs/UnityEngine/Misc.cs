@@ -169,7 +169,7 @@ namespace UnityEngine.SceneManagement
             askedInFrame = Engine.frameCount;
         }
 
-        /// <summary>Clears all but the kept objects, builds the scene and wakes it.</summary>
+        /// <summary>Clears all but the kept objects and builds the scene; the frame then wakes it.</summary>
         internal static void LoadPending()
         {
             if (pending < 0 || askedInFrame >= Engine.frameCount) return;
@@ -177,9 +177,7 @@ namespace UnityEngine.SceneManagement
                 Engine.Destroy(root);
             active = new Scene { name = scenes[pending].name, buildIndex = pending };
             pending = -1;
-            int first = Engine.objects.Count;
             scenes[active.buildIndex].build();
-            Engine.Wake(Engine.objects.Skip(first).ToList());
         }
     }
 }

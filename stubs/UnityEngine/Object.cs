@@ -238,7 +238,7 @@ namespace UnityEngine
             for (bool started = true; started;)
             {
                 started = false;
-                foreach (var b in Behaviours<MonoBehaviour>().Where(b => b.awoken && !b.started && b.enabled))
+                foreach (var b in Behaviours<MonoBehaviour>().Where(b => b && b.awoken && !b.started && b.enabled))
                 {
                     b.started = started = true;
                     Send(b, "Start");
