@@ -21,14 +21,13 @@ public static class OVRInput
     public static Vector2 thumbstick;
     public static bool startReleased;
     public static readonly Dictionary<Controller, Vector3> positions = new Dictionary<Controller, Vector3>();
-    public static readonly Dictionary<Controller, Quaternion> rotations = new Dictionary<Controller, Quaternion>();
 
     public static Controller GetActiveController() => activeController;
     public static bool GetUp(Button button, Controller controller) => startReleased;
     public static Vector2 Get(Axis2D axis) => thumbstick;
     public static Vector3 GetLocalControllerPosition(Controller controller) => positions.GetValueOrDefault(controller);
-    public static Quaternion GetLocalControllerRotation(Controller controller) =>
-        rotations.TryGetValue(controller, out Quaternion rotation) ? rotation : Quaternion.identity;
+    // The stand-in's controllers are held level, facing forward.
+    public static Quaternion GetLocalControllerRotation(Controller controller) => Quaternion.identity;
 }
 
 public class OVRGrabbable : MonoBehaviour

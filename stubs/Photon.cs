@@ -11,10 +11,7 @@ using UnityEngine;
 
 namespace Photon.Realtime
 {
-    public class Player
-    {
-        public int ActorNumber { get; internal set; }
-    }
+    public class Player { }
 
     public class RoomOptions
     {
@@ -41,7 +38,6 @@ namespace Photon.Realtime
         {
             if (MaxPlayers > 0 && Players.Count >= MaxPlayers) return false;
             Players.Add(player);
-            player.ActorNumber = Players.Count;
             return true;
         }
     }
