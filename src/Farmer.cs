@@ -14,15 +14,16 @@ public class Farmer : MonoBehaviourPun, IPunObservable
 
     void OnTriggerEnter(Collider other)
     {
-        // Only objects on layer 7 tagged wood or steel get broken. The material spawns before the
+        // Only objects on layer 7 tagged wood or steel get broken, and only by the client that owns
+        // the block, so each block spawns its material once. The material spawns before the
         // block is destroyed, so the block's position can still be read.
-        if (other.gameObject.CompareTag("wood") && other.gameObject.layer == 7)
+        if (other.gameObject.CompareTag("wood") && other.gameObject.layer == 7 && other.GetComponent<PhotonView>().IsMine)
         {
             Debug.Log("Collided.");
             SpawnWood(other.gameObject.gameObject);
             PhotonNetwork.Destroy(other.gameObject);
         }
-        if (other.gameObject.CompareTag("steel") && other.gameObject.layer == 7)
+        if (other.gameObject.CompareTag("steel") && other.gameObject.layer == 7 && other.GetComponent<PhotonView>().IsMine)
         {
             Debug.Log("Collided.");
             SpawnSteel(other.gameObject.gameObject);

@@ -42,15 +42,19 @@ public class GameManager : MonoBehaviourPun, IPunObservable
         }
     }
 
+    /// <summary>
+    /// The ball travels as its view ID, which every client can look up; the network carries no
+    /// GameObject.
+    /// </summary>
     [PunRPC]
-    void PunAddBall(GameObject o)
+    void PunAddBall(int viewID)
     {
-        balls.Add(o);
+        balls.Add(PhotonView.Find(viewID).gameObject);
     }
 
     public void AddBall(GameObject o)
     {
-        photonView.RPC("PunAddBall", RpcTarget.All, o);
+        photonView.RPC("PunAddBall", RpcTarget.All, o.GetComponent<PhotonView>().ViewID);
     }
 
     [PunRPC]

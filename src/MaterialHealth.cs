@@ -9,10 +9,14 @@ public class MaterialHealth : MonoBehaviourPun, IPunObservable
     {
         // Wood starts at 2 hits and steel at 5. Other tags keep the inspector value, which is 1 by
         // default.
+        // Only the owner's copy sets it: SetHealth sends an RPC to all clients, and a client that
+        // joins later gets the health from the owner's stream instead of resetting it.
+        if (!photonView.IsMine)
+        {
+            return;
+        }
         if (CompareTag("wood"))
         {
-            // SetHealth sends an RPC to all clients, and every copy of this block sends it on
-            // start.
             SetHealth(2);
             Debug.Log(gameObject.name + ": " + health);
         }

@@ -484,26 +484,32 @@ public class PlayerInteract : MonoBehaviourPun, IPunObservable
 
 
     /// <summary>
-    /// Values must be read in the same order they are written: preview position, preview rotation,
-    /// then the rope values.
+    /// Values must be read in the same order they are written: whether a preview follows, preview
+    /// position, preview rotation, then ropePlaced and, once placed, the rope's visibility. The
+    /// flags come from the writer, as the reading copy has no preview or rope state of its own.
     /// </summary>
     void IPunObservable.OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
     {   
         if (stream.IsWriting){
             if(photonView.IsMine){
+                stream.SendNext(preview != null);
                 if(preview != null){
                     stream.SendNext(preview.transform.position);
                     stream.SendNext(preview.transform.rotation);
                 }
+                stream.SendNext(ropePlaced);
                 if(ropePlaced == true){
                     stream.SendNext(GameObject.FindGameObjectWithTag("Rope").GetComponent<MeshRenderer>().enabled);
-                    stream.SendNext(ropePlaced);
                 }
             }
         } else {
-            if(preview != null){
-                preview.transform.position = (Vector3)stream.ReceiveNext();
-                preview.transform.rotation = (Quaternion)stream.ReceiveNext();
+            if((bool)stream.ReceiveNext()){
+                Vector3 previewPosition = (Vector3)stream.ReceiveNext();
+                Quaternion previewRotation = (Quaternion)stream.ReceiveNext();
+                if(preview != null){
+                    preview.transform.position = previewPosition;
+                    preview.transform.rotation = previewRotation;
+                }
             }
             ropePlaced = (bool)stream.ReceiveNext();
             if(ropePlaced == true){

@@ -38,12 +38,12 @@ public class Puzzle2 : MonoBehaviourPun
     private bool isResetting = false;
 
     /// <summary>
-    /// Each enable builds a new 6-digit code. Because of the string +=, it adds to any earlier code
-    /// instead of replacing it.
+    /// Each enable builds a new 6-digit code in place of any earlier one.
     /// </summary>
     void OnEnable()
     {
         //Erstellt Code
+        code = string.Empty;
 
         //codeLength Schleifendurchgaenge
         for (int i = 0; i < codeLength; i ++){

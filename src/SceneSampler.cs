@@ -5,9 +5,18 @@ public class SceneSampler : MonoBehaviour
 {
     int currentSceneIndex;
 	public GameObject displayText;
+    static SceneSampler sampler;
 
     void Awake()
     {
+        // When its scene loads again, the copy it brings goes, so only the first sampler steps the
+        // scenes.
+        if (sampler != null)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
+        sampler = this;
         // Kept across scene loads so currentSceneIndex keeps counting instead of starting again at
         // zero.
         DontDestroyOnLoad(this.gameObject);

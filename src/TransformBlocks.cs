@@ -95,8 +95,10 @@ public class TransformBlocks : MonoBehaviourPun, IPunObservable
             Debug.Log(blocks.Count);
 
             //Activates autoscale (gets component in children from tagged gameobject) and scales by 5 times
+            //The parent is among them and was scaled above, so it is skipped
             Transform [] transform = blocksParent.GetComponentsInChildren<Transform>();
             foreach ( Transform t in transform){
+                if(t == blocksParent.transform) continue;
                 Debug.Log("Block Construct: " + t.name);
                 t.localScale = t.localScale * 5f;
             }
@@ -104,12 +106,14 @@ public class TransformBlocks : MonoBehaviourPun, IPunObservable
     }
 
     //Synchronizes the parent and all spawned blocks
+    //The blocks go by their view IDs, since only the owner's list holds them
     public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
     {
         if(stream.IsWriting){
             stream.SendNext(blocksParent.transform.position);
             stream.SendNext(blocksParent.transform.rotation);
             stream.SendNext(blocksParent.transform.localScale);
+            stream.SendNext(blocks.ConvertAll(block => block.GetComponent<PhotonView>().ViewID).ToArray());
             foreach (GameObject block in blocks){
                 stream.SendNext(block.transform.position);
                 stream.SendNext(block.transform.rotation);
@@ -120,6 +124,7 @@ public class TransformBlocks : MonoBehaviourPun, IPunObservable
             blocksParent.transform.position = (Vector3)stream.ReceiveNext();
             blocksParent.transform.rotation = (Quaternion)stream.ReceiveNext();
             blocksParent.transform.localScale = (Vector3)stream.ReceiveNext();
+            blocks = new List<int>((int[])stream.ReceiveNext()).ConvertAll(viewID => PhotonView.Find(viewID).gameObject);
             foreach (GameObject block in blocks){
                 block.transform.position = (Vector3)stream.ReceiveNext();
                 block.transform.rotation = (Quaternion)stream.ReceiveNext();

@@ -146,11 +146,24 @@ namespace Photon.Pun
                 return null;
             }
             GameObject copy = UnityEngine.Object.Instantiate(Prefabs[prefabName], position, rotation);
-            foreach (var view in copy.GetComponentsInChildren<PhotonView>()) view.Owner = LocalPlayer;
+            foreach (var view in copy.GetComponentsInChildren<PhotonView>())
+            {
+                view.Owner = LocalPlayer;
+                view.viewID = ++PhotonView.lastViewID;
+            }
             return copy;
         }
 
-        public static void Destroy(GameObject targetGo) => UnityEngine.Object.Destroy(targetGo);
+        /// <summary>Takes a networked object out of the room; only a client whose copy it is may.</summary>
+        public static void Destroy(GameObject targetGo)
+        {
+            if (!targetGo.GetComponent<PhotonView>().IsMine)
+            {
+                UnityEngine.Debug.LogError("PhotonNetwork.Destroy refused: " + targetGo.name + " is not this client's.");
+                return;
+            }
+            UnityEngine.Object.Destroy(targetGo);
+        }
 
         /// <summary>Queued callbacks go to every enabled MonoBehaviourPunCallbacks, from the frame loop.</summary>
         internal static void Dispatch()
@@ -173,9 +186,23 @@ namespace Photon.Pun
 
         public void TransferOwnership(Player newOwner) => Owner = newOwner;
 
-        /// <summary>Runs the [PunRPC] method of that name on this object's scripts, here and now.</summary>
+        internal static int lastViewID;
+        internal int viewID;
+
+        /// <summary>The same on every client: a scene object's is given on first use, a copy's by PhotonNetwork.Instantiate.</summary>
+        public int ViewID => viewID != 0 ? viewID : viewID = ++lastViewID;
+
+        public static PhotonView Find(int viewID) =>
+            Engine.Objects.SelectMany(g => g.components.OfType<PhotonView>()).FirstOrDefault(v => v.ViewID == viewID);
+
+        /// <summary>
+        /// Runs the [PunRPC] method of that name on this object's scripts, here and now. The
+        /// parameters must be values the network can carry, so no engine objects.
+        /// </summary>
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
+            if (parameters.OfType<UnityEngine.Object>().Any())
+                throw new ArgumentException("RPC " + methodName + " cannot send an engine object.");
             var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             foreach (var script in gameObject.components.OfType<MonoBehaviour>())
             {

@@ -212,22 +212,37 @@ public class GameTests
         ((IPunObservable)Get<MaterialHealth>("SteelBlock")).OnPhotonSerializeView(new PhotonStream(false, written.ToArray()), default);
         Assert.Equal(2, Get<MaterialHealth>("SteelBlock").GetHealth());
 
+        // The copy that reads has no preview: the owner's ball preview, with no rope yet, reads as no rope.
+        var owner = (IPunObservable)Get<PlayerInteract>("DesktopPlayer(Clone)");
+        var previewShown = new PhotonStream(true, null);
+        owner.OnPhotonSerializeView(previewShown, default);
         // The rope, placed by its owner, shows again on the copy that hid it.
         Type("key h", "key h", "key h", "key h", "key 4", "frames 1", "key mouse 0");
         written = new PhotonStream(true, null);
-        ((IPunObservable)Get<PlayerInteract>("DesktopPlayer(Clone)")).OnPhotonSerializeView(written, default);
+        owner.OnPhotonSerializeView(written, default);
         var other = PhotonNetwork.Instantiate("DesktopPlayer", Vector3.zero, Quaternion.identity);
         other.GetComponent<PhotonView>().TransferOwnership(PhotonNetwork.AddPlayer());
         Type("frames 1");
         Assert.False(Get<MeshRenderer>("Rope").enabled);
-        ((IPunObservable)other.GetComponent<PlayerInteract>()).OnPhotonSerializeView(new PhotonStream(false, written.ToArray()), default);
+        var reader = other.GetComponent<PlayerInteract>();
+        ((IPunObservable)reader).OnPhotonSerializeView(new PhotonStream(false, previewShown.ToArray()), default);
+        Assert.False(reader.ropePlaced);
+        ((IPunObservable)reader).OnPhotonSerializeView(new PhotonStream(false, written.ToArray()), default);
         Assert.True(Get<MeshRenderer>("Rope").enabled);
+        // Hidden on the owner's side by the copy that came later, the rope still reads as placed.
+        Get<MeshRenderer>("Rope").enabled = reader.ropePlaced = false;
+        written = new PhotonStream(true, null);
+        owner.OnPhotonSerializeView(written, default);
+        ((IPunObservable)reader).OnPhotonSerializeView(new PhotonStream(false, written.ToArray()), default);
+        Assert.True(reader.ropePlaced);
 
         Play("connect", "load Bausteine", "look CubeButton", "key e");
         var builder = Get<TransformBlocks>("BlockBuilder");
         written = new PhotonStream(true, null);
         builder.OnPhotonSerializeView(written, default);
         Find("Puzzle3BlockParent").transform.position = Find("Puzzle3Cube(Clone)").transform.position = new Vector3(7, 7, 7);
+        // Only the owner's list holds the blocks; the reader's is empty.
+        TransformBlocks.blocks.Clear();
         builder.OnPhotonSerializeView(new PhotonStream(false, written.ToArray()), default);
         At(Vector3.zero, Find("Puzzle3BlockParent"));
         At(new Vector3(0, 1, 0), Find("Puzzle3Cube(Clone)"));
@@ -261,6 +276,13 @@ public class GameTests
         Type("move WoodBlock -10 0 0", "move SteelBlock -10 0 0");
         Assert.Equal(2, Count("WoodBlock") + Count("SteelBlock"));
         Assert.Equal(0, Count("WoodMaterial(Clone)") + Count("SteelMaterial(Clone)"));
+
+        // A block the other player owns is broken by that player's client, not here.
+        Play("connect", "frames 1");
+        Get<PhotonView>("WoodBlock").TransferOwnership(PhotonNetwork.AddPlayer());
+        Type("move WoodBlock -10 0 0");
+        Assert.Equal(1, Count("WoodBlock"));
+        Assert.Equal(0, Count("WoodMaterial(Clone)"));
     }
 
     [Fact]
@@ -272,6 +294,12 @@ public class GameTests
         Assert.Equal(5, Get<MaterialHealth>("SteelBlock").GetHealth());
         wood.SubHealth();
         Assert.Equal(1, wood.GetHealth());
+
+        // Its copy on a client that joins later keeps the damage when it starts there.
+        var copy = UnityEngine.Object.Instantiate(wood.gameObject, Vector3.zero, Quaternion.identity);
+        copy.GetComponent<PhotonView>().TransferOwnership(PhotonNetwork.AddPlayer());
+        Type("frames 1");
+        Assert.Equal(1, copy.GetComponent<MaterialHealth>().GetHealth());
     }
 
     [Fact]
@@ -304,6 +332,11 @@ public class GameTests
         Assert.Equal("Correct!", display.text);
         Assert.False(Find("doorTwo1").activeSelf);
         Assert.False(Find("doorTwo2").activeSelf);
+
+        // Enabled again, the keypad deals a new code of six digits.
+        Find("Keypad").SetActive(false);
+        Find("Keypad").SetActive(true);
+        Assert.Matches("^[1-9]{6}$", Get<TMP_Text>("Card").text);
     }
 
     [Fact]
@@ -315,6 +348,7 @@ public class GameTests
         Assert.Equal(2, parent.Cast<Transform>().Count());
         Assert.True(Find("Puzzle3Cube(Clone)").transform.localScale == new Vector3(5, 5, 5));
         Assert.True(Find("Puzzle3Rectangle(Clone)").transform.localScale == new Vector3(10, 5, 5));
+        Assert.True(parent.localScale == new Vector3(5, 5, 5));
 
         Get<PhotonView>("BlockBuilder").TransferOwnership(PhotonNetwork.AddPlayer());
         Type("look CubeButton", "key e");
@@ -376,8 +410,8 @@ public class GameTests
         Type("button start", "frames 1");
         Assert.Equal("PrototypeRT", SceneManager.GetActiveScene().name);
         Type("button start", "button start", "button start", "button start", "frames 1");
-        // Passthrough loaded again brings a second sampler of its own; only the first one counts here.
-        UnityEngine.Object.Destroy(Engine.Objects.Last(g => g.name == "SceneSampler"));
+        // Passthrough loaded again keeps only the first sampler.
+        Assert.Equal(1, Count("SceneSampler"));
         Type("button start", "frames 1");
         Assert.Equal("Launcher", SceneManager.GetActiveScene().name);
         Assert.Same(text, Find("SamplerText"));

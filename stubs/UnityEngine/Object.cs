@@ -63,6 +63,7 @@ namespace UnityEngine
             {
                 var clone = (Component)component.MemberwiseClone();
                 clone.gameObject = copy;
+                if (clone is MonoBehaviour behaviour) behaviour.awoken = behaviour.started = false;
                 copy.components.Add(clone);
                 map[component] = clone;
             }
