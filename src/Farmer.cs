@@ -20,13 +20,13 @@ public class Farmer : MonoBehaviourPun, IPunObservable
         if (other.gameObject.CompareTag("wood") && other.gameObject.layer == 7 && other.GetComponent<PhotonView>().IsMine)
         {
             Debug.Log("Collided.");
-            SpawnWood(other.gameObject.gameObject);
+            SpawnWood(other.gameObject);
             PhotonNetwork.Destroy(other.gameObject);
         }
         if (other.gameObject.CompareTag("steel") && other.gameObject.layer == 7 && other.GetComponent<PhotonView>().IsMine)
         {
             Debug.Log("Collided.");
-            SpawnSteel(other.gameObject.gameObject);
+            SpawnSteel(other.gameObject);
             PhotonNetwork.Destroy(other.gameObject);
         }
     }

@@ -20,7 +20,7 @@ public class OSChooser : MonoBehaviourPunCallbacks
 		if (OVRManager.isHmdPresent)
 		{
 			Debug.Log("Creating Vr Player");
-			PhotonNetwork.Instantiate(vrPlayerPrefab.name, vrSpawn.transform.position, base.transform.rotation, 0);
+			PhotonNetwork.Instantiate(vrPlayerPrefab.name, vrSpawn.transform.position, transform.rotation, 0);
 			setVrPlayer(true);
         }
 		else

@@ -20,7 +20,7 @@ public class TransformBlocks : MonoBehaviourPun, IPunObservable
     void Start()
     {
         //Gets gameobject tag only for player2 (playerMaster) since on other players this gets deleted (definition in puzzle3.cs)
-        blocksParent = GameObject.FindGameObjectWithTag("Puzzle3BlockParent").gameObject;
+        blocksParent = GameObject.FindGameObjectWithTag("Puzzle3BlockParent");
     }
 
     void Update()
@@ -64,7 +64,7 @@ public class TransformBlocks : MonoBehaviourPun, IPunObservable
             blocks.Add(block);
 
             //Parents object to the other gameobject (that has a new parent in puzzle3.cs)
-            block.transform.SetParent(GameObject.FindGameObjectWithTag("Puzzle3BlockParent").gameObject.transform);
+            block.transform.SetParent(GameObject.FindGameObjectWithTag("Puzzle3BlockParent").transform);
             
         
         }
@@ -77,7 +77,7 @@ public class TransformBlocks : MonoBehaviourPun, IPunObservable
             Debug.Log("Rectangle created!");
             GameObject block = PhotonNetwork.Instantiate(puzzle3RectanglePrefab.name, new Vector3(0f,1f,0f), Quaternion.identity);
             blocks.Add(block);
-            block.transform.SetParent(GameObject.FindGameObjectWithTag("Puzzle3BlockParent").gameObject.transform);
+            block.transform.SetParent(GameObject.FindGameObjectWithTag("Puzzle3BlockParent").transform);
             
 
         }

@@ -14,7 +14,7 @@ public static class Utility
             float sd;
             foreach (GameObject go in collection)
             {
-                sd = (go.gameObject.transform.position-origin).sqrMagnitude;
+                sd = (go.transform.position-origin).sqrMagnitude;
                 if (sd < minSqrDistance)
                 {
                     minSqrDistance = sd;
