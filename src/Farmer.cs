@@ -44,8 +44,6 @@ public class Farmer : MonoBehaviourPun, IPunObservable
     [PunRPC]
     private void SpawnSteel(GameObject destroyObject)
     {
-        Vector3 newPos = new Vector3(destroyObject.transform.position.x, destroyObject.transform.position.y + 0.5f, destroyObject.transform.position.z);
-
         // Steel spawns at the block's own position, without the 0.5 offset and without an effect.
         PhotonNetwork.Instantiate(steelMaterial.name, destroyObject.transform.position, Quaternion.identity, 0);
     }
