@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviourPun, IPunObservable
         {
             // Seconds since the sender wrote this update. Positions are pushed forward by velocity
             // times this value, so 2 m/s over 0.1 s moves a body 0.2 m.
-            float lagDist = Mathf.Abs((float)(PhotonNetwork.Time - info.timestamp));
+            float lag = Mathf.Abs((float)(PhotonNetwork.Time - info.timestamp));
             wood = (int)stream.ReceiveNext();
             steel = (int)stream.ReceiveNext();
             rubber = (int)stream.ReceiveNext();
@@ -224,7 +224,7 @@ public class GameManager : MonoBehaviourPun, IPunObservable
                 ball.GetComponent<Rigidbody>().position = (Vector3)stream.ReceiveNext();
                 ball.GetComponent<Rigidbody>().rotation = (Quaternion)stream.ReceiveNext();
                 ball.GetComponent<Rigidbody>().velocity = (Vector3)stream.ReceiveNext();
-                ball.GetComponent<Rigidbody>().position += ball.GetComponent<Rigidbody>().velocity * lagDist;
+                ball.GetComponent<Rigidbody>().position += ball.GetComponent<Rigidbody>().velocity * lag;
             }
 
             foreach (Transform child in GameObject.FindGameObjectWithTag("Cave").GetComponentInChildren<Transform>())
@@ -232,7 +232,7 @@ public class GameManager : MonoBehaviourPun, IPunObservable
                 child.GetComponent<Rigidbody>().position = (Vector3)stream.ReceiveNext();
                 child.GetComponent<Rigidbody>().rotation = (Quaternion)stream.ReceiveNext();
                 child.GetComponent<Rigidbody>().velocity = (Vector3)stream.ReceiveNext();
-                child.GetComponent<Rigidbody>().position += child.GetComponent<Rigidbody>().velocity * lagDist;
+                child.GetComponent<Rigidbody>().position += child.GetComponent<Rigidbody>().velocity * lag;
             }
         }
     }

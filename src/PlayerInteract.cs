@@ -427,14 +427,14 @@ public class PlayerInteract : MonoBehaviourPun, IPunObservable
                         hitObject = hit.collider.gameObject;
 
                         CrosshairActive();
-                        Puzzle2 transform = hitObject.GetComponentInParent<Puzzle2>();
-                        Debug.Log(transform);
+                        Puzzle2 puzzle2 = hitObject.GetComponentInParent<Puzzle2>();
+                        Debug.Log(puzzle2);
                         if(Input.GetKeyDown("e")){
                         Debug.Log("Yes!");
                         Debug.Log(hit.collider.name);
                         // The collider's name, such as "btn3", is the key Puzzle2.ChangeInput
                         // matches.
-                        transform.ChangeInput(hit.collider.name);
+                        puzzle2.ChangeInput(hit.collider.name);
                         // Returning ends Update for this frame, so the crosshair is not reset
                         // after a keypad press.
                         return;

@@ -96,8 +96,8 @@ public class TransformBlocks : MonoBehaviourPun, IPunObservable
 
             //Activates autoscale (gets component in children from tagged gameobject) and scales by 5 times
             //The parent is among them and was scaled above, so it is skipped
-            Transform [] transform = blocksParent.GetComponentsInChildren<Transform>();
-            foreach ( Transform t in transform){
+            Transform [] transforms = blocksParent.GetComponentsInChildren<Transform>();
+            foreach ( Transform t in transforms){
                 if(t == blocksParent.transform) continue;
                 Debug.Log("Block Construct: " + t.name);
                 t.localScale = t.localScale * 5f;

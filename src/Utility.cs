@@ -11,13 +11,13 @@ public static class Utility
     {
             GameObject nearest = null;
             float minSqrDistance = float.MaxValue;
-            float sd;
+            float sqrDistance;
             foreach (GameObject go in collection)
             {
-                sd = (go.transform.position-origin).sqrMagnitude;
-                if (sd < minSqrDistance)
+                sqrDistance = (go.transform.position-origin).sqrMagnitude;
+                if (sqrDistance < minSqrDistance)
                 {
-                    minSqrDistance = sd;
+                    minSqrDistance = sqrDistance;
                     nearest = go;
                 }
             }
