@@ -170,7 +170,7 @@ public class PlayerInteract : MonoBehaviourPun, IPunObservable
                     modus = 2;
                     // The preview is a networked object so other clients receive it. Its collider
                     // is turned off so it does not block raycasts or push players.
-                    preview = PhotonNetwork.Instantiate(simpleBlockPrefab.name, new Vector3(0,0,0), Quaternion.identity);
+                    preview = PhotonNetwork.Instantiate(simpleBlockPrefab.name, Vector3.zero, Quaternion.identity);
                     preview.GetComponent<Renderer>().material = previewMaterial;
                     preview.GetComponent<BoxCollider>().enabled = false;
                     if(ropePlaced == false){
@@ -184,7 +184,7 @@ public class PlayerInteract : MonoBehaviourPun, IPunObservable
                         PhotonNetwork.Destroy(preview);
                     }
                     modus = 3;
-                    preview = PhotonNetwork.Instantiate(climbingBlockPrefab.name, new Vector3(0,0,0), Quaternion.identity);
+                    preview = PhotonNetwork.Instantiate(climbingBlockPrefab.name, Vector3.zero, Quaternion.identity);
                     preview.GetComponent<Renderer>().material = previewMaterial;
                     preview.GetComponent<MeshCollider>().enabled = false;
                     if(ropePlaced == false){
@@ -208,7 +208,7 @@ public class PlayerInteract : MonoBehaviourPun, IPunObservable
                         PhotonNetwork.Destroy(preview);
                     }
                     modus = 5;
-                    preview = PhotonNetwork.Instantiate(ballPrefab.name, new Vector3(0,0,0), Quaternion.identity);
+                    preview = PhotonNetwork.Instantiate(ballPrefab.name, Vector3.zero, Quaternion.identity);
                     preview.GetComponent<Renderer>().material = previewMaterial;
                     // Ball mode does not touch the rope material, so the rope keeps whatever
                     // highlight it had last.
